@@ -173,6 +173,7 @@ namespace ETR
         {
             try
             {
+                objSendDetailRequest = new DPDSWebService.SendDetailRequest();
                 // There is one top-level template per ticket, sized from the input list, so an
                 // empty list yields a request with no templates.
                 DPDSWebService.Template[] objTemplateCollection = new DPDSWebService.Template[arrPnrData.Count];
