@@ -123,13 +123,13 @@ namespace ETR
             {
                 // GetTypeFromProgID returns null when the ProgID is not registered. Each null case
                 // is reported as the terminal not running instead of throwing.
-                oVPType = Type.GetTypeFromProgID("Viewpoint.ViewpointSrv");
+                oVPType = GetTypeFromProgID("Viewpoint.ViewpointSrv");
                 if (oVPType != null)
                 {
                     objViewPointDLL = Activator.CreateInstance(oVPType);
-                    oTEType = Type.GetTypeFromProgID("HostAccess.TERMINALEMULATION");
+                    oTEType = GetTypeFromProgID("HostAccess.TERMINALEMULATION");
                     // Falls back to a second emulator ProgID when the first one is not registered.
-                    if (oTEType == null) oTEType = Type.GetTypeFromProgID("DAT32COM.TERMINALEMULATION");
+                    if (oTEType == null) oTEType = GetTypeFromProgID("DAT32COM.TERMINALEMULATION");
 
                     if (oTEType != null)
                     {
@@ -151,6 +151,18 @@ namespace ETR
             catch (Exception ex)
             {
                 ExceptionHandler.HandleException(ex, "Host", "Host", true, true, ConfigurationManager.AppSettings["MsgGalileoNotRunning"].ToString());
+            }
+        }
+
+        // Where the runtime has no COM (Mono), CreateObject finds a class marked with the ProgID
+        // among the DLLs beside the program; null when there is none, as for an unregistered ProgID.
+        private static Type GetTypeFromProgID(string strProgID)
+        {
+            try { return Type.GetTypeFromProgID(strProgID); }
+            catch (NotImplementedException)
+            {
+                try { return Microsoft.VisualBasic.Interaction.CreateObject(strProgID, "").GetType(); }
+                catch (Exception) { return null; }
             }
         }
         #endregion

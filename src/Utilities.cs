@@ -51,18 +51,18 @@ namespace ETR
 			fName = strPath;
 
 			// Drops the last path segment (the exe name), so C:\App\etr.exe with "req.xml" gives
-			// C:\App\req.xml.
-			strPathArray = System.Windows.Forms.Application.ExecutablePath.Split(new string[]{"\\"}, StringSplitOptions.None); 
+			// C:\App\req.xml, and /app/etr.exe gives /app/req.xml where the separator is "/".
+			strPathArray = System.Windows.Forms.Application.ExecutablePath.Split(new string[]{"\\", "/"}, StringSplitOptions.None); 
 			for ( count = 0 ; count < strPathArray.Length - 1 ; count++ )
 			{
-				if (strLocalPath==string.Empty) 
+				if (count == 0) 
 					strLocalPath = strPathArray[count]; 
 				else strLocalPath = strLocalPath + "\\" + strPathArray[count]; 
 
 			} 
 			strLocalPath = strLocalPath + "\\" + fName;
 
-			return(strLocalPath);
+			return(strLocalPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
 		}
 	}
 }

@@ -134,10 +134,11 @@ namespace ETR
                                         }
                                         for (int i = 0; i < dgTicketDetails.Rows.Count; i++)
                                         {
-                                            // Every row starts ticked. The string "True" matches
-                                            // the test in btnGenerateETR_Click, as does a bool
-                                            // true, whose ToString is also "True".
-                                            dgTicketDetails.Rows[i].Cells[0].Value = "True";
+                                            // Every row starts ticked. A bool true paints ticked
+                                            // (the string "True" does not, under Mono), and its
+                                            // ToString "True" matches the test in
+                                            // btnGenerateETR_Click.
+                                            dgTicketDetails.Rows[i].Cells[0].Value = true;
                                         }
                                     }
                                 }
@@ -171,7 +172,7 @@ namespace ETR
                                 }
                                 for (int i = 0; i < dgTicketDetails.Rows.Count; i++)
                                 {
-                                    dgTicketDetails.Rows[i].Cells[0].Value = "True";
+                                    dgTicketDetails.Rows[i].Cells[0].Value = true;
                                 }
                             }
                         }
