@@ -464,8 +464,10 @@ namespace ETR
                 catch (Exception)
                 {
                 }
-                // The PDF opens in the program associated with the file type.
-                System.Diagnostics.Process.Start(strFilepath);
+                // The PDF opens in the program associated with the file type, through xdg-open
+                // where Mono cannot hand a document over.
+                if (Environment.OSVersion.Platform == PlatformID.Unix) System.Diagnostics.Process.Start("xdg-open", "\"" + strFilepath + "\"");
+                else System.Diagnostics.Process.Start(strFilepath);
                 pdfStream.Close();
                 // The application closes once the PDF has been handed off for viewing.
                 Application.Exit();

@@ -1,0 +1,53 @@
+using System;
+using System.Collections;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+namespace ETR.Tests
+{
+    public class ReceiptTests
+    {
+        public ReceiptTests() { TestEnvironment.Init(); }
+
+        /// <summary>A Host on a sample booking, taken as far as frmETicket takes it.</summary>
+        public static Host HostOn(string booking)
+        {
+            Environment.SetEnvironmentVariable("ETR_BOOKING", booking);
+            Host host = new Host();
+            Assert.True(host.checkViewPointRunning());
+            Assert.True(host.checkPNR());
+            foreach (ArrayList ticket in host.GetTicketNumbers()) host.arrTktSelected.Add(ticket[0].ToString().Replace(" ", ""));
+            return host;
+        }
+
+        /// <summary>Runs the receipt screen as frmETicket opens it; gives the boxes' texts and the opened PDF's text.</summary>
+        public static string Receipt(Host host, out string pdf)
+        {
+            typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost").SetValue(null, host);
+            File.Delete(TestEnvironment.Opened);
+            string texts = string.Join("|", Dialogs.Answer("OK", new frmETRMain().Show));
+            for (int i = 0; i < 50 && !File.Exists(TestEnvironment.Opened); i++) Thread.Sleep(100);
+            pdf = File.Exists(TestEnvironment.Opened) ? File.ReadAllText(File.ReadAllText(TestEnvironment.Opened).Trim()) : null;
+            return texts;
+        }
+
+        [Fact]
+        public void ReceiptOfBothTicketsIsSavedAsPdfAndOpened()
+        {
+            string pdf;
+            Assert.Equal("", Receipt(HostOn("booking-a.xml"), out pdf));
+
+            foreach (string text in new[] {
+                "PassengerName: SMITH/JOHN)", "PassengerName: SMITH/EMMA)", "PassengerType: ADT", "PassengerType: CHD",
+                "DocumentNumber: 5000000001", "DocumentNumber: 5000000002", "BookingReferenceID: XAR7T2",
+                "FrequentFlyerCaption: Frequent Flyer Number:  XC XC123456789", "CarrierName: CHARLIE AIRWAYS",
+                "DepartureAirportName: LONDON HEATHROW", "ArrivalAirportName: FRANKFURT MAIN",
+                "BookingClassName: ECONOMY CLASSIC", "BookingClassName: BUSINESS CLASS)" })
+                Assert.Contains(text, pdf);
+            Assert.Equal(2, pdf.Split(new[] { "Segment 2" }, StringSplitOptions.None).Length - 1);
+        }
+    }
+}
