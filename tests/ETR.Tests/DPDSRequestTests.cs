@@ -10,7 +10,7 @@ namespace ETR.Tests
     {
         public DPDSRequestTests() { TestEnvironment.Init(); }
 
-        static Ticket NewTicket(string lastName, string ffNum, int segments)
+        internal static Ticket NewTicket(string lastName, string ffNum, int segments)
         {
             Ticket t = new Ticket
             {

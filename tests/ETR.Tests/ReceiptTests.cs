@@ -29,9 +29,16 @@ namespace ETR.Tests
             typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost").SetValue(null, host);
             File.Delete(TestEnvironment.Opened);
             string texts = string.Join("|", Dialogs.Answer("OK", new frmETRMain().Show));
-            for (int i = 0; i < 50 && !File.Exists(TestEnvironment.Opened); i++) Thread.Sleep(100);
-            pdf = File.Exists(TestEnvironment.Opened) ? File.ReadAllText(File.ReadAllText(TestEnvironment.Opened).Trim()) : null;
+            string opened = OpenedDocument();
+            pdf = opened == null ? null : File.ReadAllText(opened);
             return texts;
+        }
+
+        /// <summary>The path that xdg-open was handed, waiting a little for it; null when none.</summary>
+        static string OpenedDocument()
+        {
+            for (int i = 0; i < 50 && !File.Exists(TestEnvironment.Opened); i++) Thread.Sleep(100);
+            return File.Exists(TestEnvironment.Opened) ? File.ReadAllText(TestEnvironment.Opened).Trim() : null;
         }
 
         [Fact]
@@ -48,6 +55,35 @@ namespace ETR.Tests
                 "BookingClassName: ECONOMY CLASSIC", "BookingClassName: BUSINESS CLASS)" })
                 Assert.Contains(text, pdf);
             Assert.Equal(2, pdf.Split(new[] { "Segment 2" }, StringSplitOptions.None).Length - 1);
+        }
+
+        [Fact]
+        public void AFailedResponseShowsTheServicesTextAndWritesNoFile()
+        {
+            string pdf;
+            DateTime start = DateTime.Now.AddSeconds(-1);
+            string texts = Receipt(HostOn(Bookings.Variant("booking-b.xml", b => b.Replace("7AB1", "9ZZ9"))), out pdf);
+
+            Assert.Equal("No document template '9ZZ9' is set up at the document service.", texts);
+            Assert.Null(pdf);
+            Assert.DoesNotContain(new DirectoryInfo(ConfigurationManager.AppSettings["PDFDirPath"]).GetFiles("DEF456 - *"), f => f.LastWriteTime >= start);
+        }
+
+        [Fact]
+        public void ThePdfIsSavedUnderPDFDirPathAndTheRecordLocator()
+        {
+            DPDS_WS dpds = new DPDS_WS();
+            Ticket ticket = DPDSRequestTests.NewTicket("SMITH/JOHN", null, 1);
+            ticket.PNRRecLoc = "XYZ789";
+            dpds.CallSendDetailRequest(new ArrayList { ticket });
+            byte[] document = { 37, 80, 68, 70 };
+            File.Delete(TestEnvironment.Opened);
+
+            Dialogs.Answer("OK", () => dpds.WritePDFFile(new DPDSWebService.SendDetailResponse { Success = true, ByteStream = document }));
+            string path = OpenedDocument();
+
+            Assert.Matches("^" + ConfigurationManager.AppSettings["PDFDirPath"] + @"XYZ789 - \d{4}-\d{6}\.Pdf$", path);
+            Assert.Equal(document, File.ReadAllBytes(path));
         }
     }
 }
