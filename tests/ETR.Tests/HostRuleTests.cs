@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
@@ -105,10 +106,8 @@ namespace ETR.Tests
             ArrayList open = ReceiptTests.HostOn("booking-b.xml").GetTicketNumbers();
             Assert.Equal(new object[] { "0345000000003", "DOE/JANEMS", "OpenStatus" }, ((ArrayList)Assert.Single(open)).ToArray());
 
-            Environment.SetEnvironmentVariable("ETR_BOOKING", Bookings.Variant("booking-b.xml", b => b.Replace("OPEN XB", "USED XB")));
-            typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost").SetValue(null, new Host());
-            frmETicket form = new frmETicket();
-            Dialogs.Answer("Yes", form.Show);
+            List<string> texts;
+            frmETicket form = TicketListTests.Start(Bookings.Variant("booking-b.xml", b => b.Replace("OPEN XB", "USED XB")), out texts);
             DataGridView grid = (DataGridView)Dialogs.Field(form, "dgTicketDetails");
             Assert.Equal("0345000000003", grid.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
             Assert.Equal(true, grid.Rows[0].Cells[0].Value);

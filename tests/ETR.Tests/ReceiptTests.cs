@@ -26,7 +26,7 @@ namespace ETR.Tests
         /// <summary>Runs the receipt screen as frmETicket opens it; gives the boxes' texts and the opened PDF's text.</summary>
         public static string Receipt(Host host, out string pdf)
         {
-            typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost").SetValue(null, host);
+            TestEnvironment.ProgramHost = host;
             File.Delete(TestEnvironment.Opened);
             string texts = string.Join("|", Dialogs.Answer("OK", new frmETRMain().Show));
             string opened = OpenedDocument();

@@ -39,5 +39,14 @@ namespace ETR.Tests
         }
 
         public static void Init() { }
+
+        /// <summary>Program.objHost, the Host that both forms use.</summary>
+        public static Host ProgramHost
+        {
+            get { return (Host)HostField.GetValue(null); }
+            set { HostField.SetValue(null, value); }
+        }
+
+        static readonly FieldInfo HostField = typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost");
     }
 }

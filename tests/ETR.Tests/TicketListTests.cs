@@ -14,10 +14,10 @@ namespace ETR.Tests
         static string Msg(string key) { return ConfigurationManager.AppSettings[key]; }
 
         /// <summary>Opens frmETicket as Program does, on a sample booking, answering its boxes.</summary>
-        static frmETicket Start(string booking, out List<string> texts)
+        internal static frmETicket Start(string booking, out List<string> texts)
         {
             Environment.SetEnvironmentVariable("ETR_BOOKING", booking);
-            typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost").SetValue(null, new Host());
+            TestEnvironment.ProgramHost = new Host();
             frmETicket form = new frmETicket();
             texts = Dialogs.Answer("Yes", form.Show);
             return form;
@@ -72,7 +72,7 @@ namespace ETR.Tests
             Click(form, grid, 1);
             Assert.True(generate.Enabled);
 
-            Host host = (Host)typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost").GetValue(null);
+            Host host = TestEnvironment.ProgramHost;
             Dialogs.Answer("OK", () => typeof(frmETicket).GetMethod("btnGenerateETR_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty }));
             Assert.Equal(new object[] { "0125000000002" }, host.arrTktSelected.ToArray());
         }
@@ -82,7 +82,7 @@ namespace ETR.Tests
         {
             List<string> texts;
             frmETicket form = Start("booking-b.xml", out texts);
-            Host host = (Host)typeof(frmETicket).Assembly.GetType("ETR.Program").GetField("objHost").GetValue(null);
+            Host host = TestEnvironment.ProgramHost;
 
             Assert.Equal(new object[] { "0345000000003" }, host.arrTktSelected.ToArray());
             Assert.Equal(0, form.Opacity);
