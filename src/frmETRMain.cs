@@ -18,14 +18,15 @@ namespace ETR
         }
 
         /// <summary>
-        /// Runs once the form has painted, so the agent sees the loading picture while the booking
-        /// and the document service are read.
+        /// Runs once the form is shown: it is painted and its pending messages handled first, so the
+        /// agent sees the loading picture while the booking and the document service are read.
         /// </summary>
         private void frmETRMain_Shown(object sender, EventArgs e)
         {
             try
             {
                 this.Refresh();
+                Application.DoEvents();
                 ArrayList arrPnrData = Program.objHost.GetPNRData();
 
                 if (arrPnrData == null || arrPnrData.Count == 0)
