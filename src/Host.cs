@@ -79,7 +79,7 @@ namespace ETR
                                        ConfigurationManager.AppSettings["XMLAPI_SourceId"].ToString() +
                                        "</SourceId><SourceType>" +
                                        ConfigurationManager.AppSettings["XMLAPI_SourceType"].ToString() +
-                                       "</SourceType></Application><User><UserId></UserId><Pseudo></Pesudo></User>";
+                                       "</SourceType></Application><User><UserId></UserId><Pseudo></Pseudo></User>";
 
         /// <summary>
         /// Set by CheckMandatoryData when any required value is blank. A ticket is kept only if the

@@ -56,6 +56,8 @@ namespace ETR.Stubs.Terminal
         {
             XmlDocument query = new XmlDocument();
             query.LoadXml(request);
+            // The application and user block is XML too, read as the query service reads it.
+            new XmlDocument().LoadXml("<Request>" + application + "</Request>");
             string name = query.DocumentElement.Name;
             XmlNode ticket = query.SelectSingleNode("//TktNum");
             foreach (XmlElement answer in Booking.Load().SelectNodes("//Query[@name='" + name + "']"))

@@ -17,8 +17,7 @@ namespace ETR.Tests
         {
             Environment.SetEnvironmentVariable("ETR_BOOKING", booking);
             Host host = new Host();
-            Assert.True(host.checkViewPointRunning());
-            Assert.True(host.checkPNR());
+            Dialogs.Answer("OK", () => { Assert.True(host.checkViewPointRunning()); Assert.True(host.checkPNR()); });
             foreach (ArrayList ticket in host.GetTicketNumbers()) host.arrTktSelected.Add(ticket[0].ToString().Replace(" ", ""));
             return host;
         }
