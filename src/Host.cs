@@ -348,7 +348,7 @@ namespace ETR
                             } while (xnTemp.Name == "AssocSegs");                            
                         }
 
-                        if (xnTemp.Name == "AdditionalPsgrFareInfo")
+                        if (xnTemp != null && xnTemp.Name == "AdditionalPsgrFareInfo")
                         {
                             do
                             {
@@ -964,6 +964,15 @@ namespace ETR
                                     }
                                 }
 
+                                // A ticket already read from the stored fare quotes is not taken
+                                // again.
+                                for (int z = 0; objListofTickets != null && z < objListofTickets.Count; z++)
+                                {
+                                    Ticket objQuotedTicket = (Ticket)objListofTickets[z];
+                                    if ((objQuotedTicket.AirlineNumericCode + objQuotedTicket.TicketNumber).EndsWith(tempTktNum.Trim()))
+                                        blnRespectiveTicket = false;
+                                }
+
                                 if (blnRespectiveTicket == true)
                                 {
                                     // Assign ticket information to ticket object
@@ -1194,7 +1203,9 @@ namespace ETR
                         // Skips the banner line itself.
                         i++;
 
-                        while (oTempXMLResponse != "<SOM/>" || i < noOFLines)
+                        // Reads to the end-of-message marker, or to the last line where the block
+                        // ends the reply.
+                        while (oTempXMLResponse != "<SOM/>" && i < noOFLines)
                         {
                             oPassingArugments_LINE[0] = i;
                             oTempXMLResponse =

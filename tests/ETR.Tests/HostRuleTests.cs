@@ -97,6 +97,31 @@ namespace ETR.Tests
         }
 
         [Fact]
+        public void AFareHistoryThatEndsTheReplyIsReadAndATicketAlsoInAStoredQuoteIsTakenOnce()
+        {
+            Assert.Equal("5000000003", ((Ticket)Assert.Single(Tickets(Bookings.Variant("booking-b.xml", b => b.Replace("/CXB/ET\n<SOM/>\n", "/CXB/ET\n"))))).TicketNumber);
+
+            string quote = "<DocProdDisplayStoredQuote><FareNumInfo><FareNum>1</FareNum></FareNumInfo>"
+                + "<AgntEnteredPsgrDescInfo><ApplesToAry><AppliesTo><AbsNameNum>1</AbsNameNum></AppliesTo></ApplesToAry><AgntEnteredPsgrDesc>AD</AgntEnteredPsgrDesc></AgntEnteredPsgrDescInfo>"
+                + "<PlatingAirVMod><AirV>XB</AirV></PlatingAirVMod><AssocSegs><SegNumAry><SegNum>1</SegNum></SegNumAry></AssocSegs>"
+                + "<AdditionalPsgrFareInfo><AbsNameNum>1</AbsNameNum><TkNum>0345000000003</TkNum><TkType>E</TkType></AdditionalPsgrFareInfo></DocProdDisplayStoredQuote>";
+            Ticket ticket = (Ticket)Assert.Single(Tickets(Bookings.Variant("booking-b.xml", b => b.Replace("</PNRBFRetrieve>", "</PNRBFRetrieve>" + quote))));
+            Assert.Equal("1", Seg(ticket, 0).SegmentNo);
+            Assert.Single(ticket.objSegmentsCollection);
+        }
+
+        [Fact]
+        public void AStoredQuoteWhoseSegmentsComeLastKeepsItsTicketAndSegments()
+        {
+            string segments = "<AssocSegs><SegNumAry><SegNum>1</SegNum></SegNumAry></AssocSegs>\n        <AssocSegs><SegNumAry><SegNum>2</SegNum></SegNumAry></AssocSegs>\n        ";
+            string fare = "<AdditionalPsgrFareInfo><AbsNameNum>2</AbsNameNum><TkNum>0125000000002</TkNum><TkType>E</TkType></AdditionalPsgrFareInfo>";
+            ArrayList tickets = Tickets(Bookings.Variant("booking-a.xml", b => b.Replace(segments + fare, fare + segments)));
+
+            Assert.Equal(new[] { "5000000001", "5000000002" }, tickets.Cast<Ticket>().Select(t => t.TicketNumber));
+            Assert.Equal(new[] { "1", "2" }, ((Ticket)tickets[1]).objSegmentsCollection.Cast<Segment>().Select(s => s.SegmentNo));
+        }
+
+        [Fact]
         public void TheTicketListComesFromTheListScreenOrTheSingleTicketDisplayWithItsOpenStatus()
         {
             ArrayList list = ReceiptTests.HostOn("booking-a.xml").GetTicketNumbers();
