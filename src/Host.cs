@@ -1620,9 +1620,8 @@ namespace ETR
                                 {
                                     int intAirLineNoOfLength = Regex.Split(arrResult[j].ToString(), tempAirFullCityName).Length;
 
-                                    // The name is cut to 40 characters. A shorter piece throws,
-                                    // which leaves this and all later segments untranslated.
-                                    strFinalAns = Regex.Split(arrResult[j].ToString(), tempAirFullCityName)[3].Substring(0, 40).Trim();
+                                    // Piece 2 is the whole captured name, cut to 40 characters.
+                                    strFinalAns = Regex.Split(arrResult[j].ToString(), tempAirFullCityName)[2].PadRight(40).Substring(0, 40).Trim();
                                     tempObjSegmentInfo.CarrierNameInfo = strFinalAns;
                                     break;
                                 }
