@@ -193,8 +193,8 @@ namespace ETR
         }
 
         /// <summary>
-        /// Returns the first other process with the same process name, or null when there is none
-        /// or the lookup fails.
+        /// Returns the first other process with the same process name and executable file, or null
+        /// when there is none or the lookup fails.
         /// </summary>
         public static Process getRunningInstance()
         {
@@ -207,7 +207,7 @@ namespace ETR
                 {
                     if (process.Id != current.Id)
                     {
-                        if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName)
+                        if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName)
                         {
                             return process;
                         }
