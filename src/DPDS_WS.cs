@@ -69,6 +69,8 @@ namespace ETR
                 
                 //Calling the Request Method
                 objSendDetailRequest = CallSendDetailRequest(arrPnrData);
+                // A request that could not be built has already been reported.
+                if (objSendDetailRequest == null) return;
 
                 //To serialize the Sendrequest Object
                 if (Convert.ToString(ConfigurationManager.AppSettings["Debug"]).ToUpper() == "TRUE")
@@ -432,10 +434,10 @@ namespace ETR
                 readByteStream = objDPDSResponse.ByteStream;
                 objStream = new MemoryStream(readByteStream, true);
                 // The file name is the PDFDirPath setting, followed by the record locator, " - ",
-                // day and month, then a 12-hour time to the second, then ".Pdf". The setting must
-                // end with a path separator, because nothing is inserted between it and the
+                // day, month and year, then a 24-hour time to the second, then ".Pdf". The setting
+                // must end with a path separator, because nothing is inserted between it and the
                 // locator.
-                strFilepath =  ConfigurationManager.AppSettings["PDFDirPath"].ToString() +  _strRecLoc +" - " + System.DateTime.Now.ToString("ddMM-hhmmss") + ".Pdf";
+                strFilepath =  ConfigurationManager.AppSettings["PDFDirPath"].ToString() +  _strRecLoc +" - " + System.DateTime.Now.ToString("ddMMyyyy-HHmmss") + ".Pdf";
 
                 // An existing file with the same name, from a run within the same second, is
                 // replaced.
@@ -451,7 +453,9 @@ namespace ETR
                 byte[] data = new Byte[objStream.Length];
                 // data.Length equals the length of the returned byte stream, so the whole response
                 // is written.
-                pdfStream.Write(readByteStream, 0, data.Length);
+                // The file is closed before the viewer opens it, and also when writing fails.
+                try { pdfStream.Write(readByteStream, 0, data.Length); }
+                finally { pdfStream.Close(); }
 
 
 
@@ -468,7 +472,6 @@ namespace ETR
                 // where Mono cannot hand a document over.
                 if (Environment.OSVersion.Platform == PlatformID.Unix) System.Diagnostics.Process.Start("xdg-open", "\"" + strFilepath + "\"");
                 else System.Diagnostics.Process.Start(strFilepath);
-                pdfStream.Close();
                 // The application closes once the PDF has been handed off for viewing.
                 Application.Exit();
                 //End

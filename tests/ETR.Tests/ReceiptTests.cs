@@ -81,7 +81,7 @@ namespace ETR.Tests
             Dialogs.Answer("OK", () => dpds.WritePDFFile(new DPDSWebService.SendDetailResponse { Success = true, ByteStream = document }));
             string path = OpenedDocument();
 
-            Assert.Matches("^" + ConfigurationManager.AppSettings["PDFDirPath"] + @"XYZ789 - \d{4}-\d{6}\.Pdf$", path);
+            Assert.Matches("^" + ConfigurationManager.AppSettings["PDFDirPath"] + @"XYZ789 - \d{8}-\d{6}\.Pdf$", path);
             Assert.Equal(document, File.ReadAllBytes(path));
         }
     }
