@@ -27,8 +27,8 @@ namespace ETR
         /// Reused for every ExecuteXMLQuery call: slot 0 holds the request and slot 1 the
         /// application/vendor block.
         /// </summary>
-        private string[] _strPassingArugments = new string[2];
-        private string[] _strMakeEntryArugments = new string[1];
+        private string[] _strPassingArguments = new string[2];
+        private string[] _strMakeEntryArguments = new string[1];
         private string[] tempTktNumArr;
         private string[] tempTktNumArrConj;
         private string[] tempTktTypeArr;
@@ -101,7 +101,7 @@ namespace ETR
         public bool blnDRALAVOSuccess = true;
         #endregion
 
-        #region Classs Variables
+        #region Class Variables
         private object objViewPointDLL = null;
         private object objTE = null;
         /// <summary>
@@ -171,7 +171,7 @@ namespace ETR
         // 1. Method to check if the XML API Viewpoint is running
         public bool checkViewPointRunning()
         {
-            string[] strPassingArugments; Exception ex;
+            string[] strPassingArguments; Exception ex;
             XmlDocument xmldoc = new XmlDocument();
             XmlNodeList xnl;
             XmlNode xn;
@@ -180,8 +180,8 @@ namespace ETR
             {
                 // A harmless entry whose reply header shows whether the terminal session is signed
                 // on.
-                strPassingArugments = new string[] { "<FORMAT>OP/W*</FORMAT>" };
-                oTEType.InvokeMember("MakeEntry",System.Reflection.BindingFlags.InvokeMethod,null,objTE,strPassingArugments);
+                strPassingArguments = new string[] { "<FORMAT>OP/W*</FORMAT>" };
+                oTEType.InvokeMember("MakeEntry",System.Reflection.BindingFlags.InvokeMethod,null,objTE,strPassingArguments);
             }
             catch (Exception ex1)
             {
@@ -232,11 +232,11 @@ namespace ETR
         {
             try
             {
-                _strPassingArugments[0] = _strPNRBFMan11AndETicketRet;
-                _strPassingArugments[1] = _strAppVndSourceDet;
+                _strPassingArguments[0] = _strPNRBFMan11AndETicketRet;
+                _strPassingArguments[1] = _strAppVndSourceDet;
                 // Requires the late-bound query object from the constructor. If the constructor
                 // failed, oVPType is null and this throws into the catch.
-                _strQueryResponse = Convert.ToString(oVPType.InvokeMember("ExecuteXMLQuery", System.Reflection.BindingFlags.InvokeMethod, null, objViewPointDLL, _strPassingArugments));
+                _strQueryResponse = Convert.ToString(oVPType.InvokeMember("ExecuteXMLQuery", System.Reflection.BindingFlags.InvokeMethod, null, objViewPointDLL, _strPassingArguments));
                 _objXMLPNR.LoadXml(_strQueryResponse);
 
                 // Getting an error when PNR, in some cases, is without a name. 
@@ -278,8 +278,8 @@ namespace ETR
             {
                 // Ignores the retrieved booking in the terminal. The reply is parsed only so that
                 // a malformed response surfaces as an exception.
-                _strMakeEntryArugments[0] = "<FORMAT>IR</FORMAT>";
-                oTEType.InvokeMember("MakeEntry",System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArugments);
+                _strMakeEntryArguments[0] = "<FORMAT>IR</FORMAT>";
+                oTEType.InvokeMember("MakeEntry",System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArguments);
 
                 _objXMLIRPNR.LoadXml(Convert.ToString(oTEType.InvokeMember("ResponseXML", System.Reflection.BindingFlags.GetProperty, null, objTE, null)));
 
@@ -429,24 +429,24 @@ namespace ETR
                                         if (tempTktNumArr[intArrTickSec].ToString().IndexOf("-") != -1)
                                         {
                                             tempTktNumArrConj = tempTktNumArr[intArrTickSec].ToString().Split('-');
-                                            _strPassingArugments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArrConj[0].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
+                                            _strPassingArguments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArrConj[0].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
                                         }
                                         else
                                         {
-                                            _strPassingArugments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArr[intArrTickSec].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
+                                            _strPassingArguments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArr[intArrTickSec].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
                                         }
 
-                                        _strPassingArugments[1] = _strAppVndSourceDet;
+                                        _strPassingArguments[1] = _strAppVndSourceDet;
                                         // Waits one second before each e-ticket query, so
                                         // processing time grows with the number of selected
                                         // tickets.
                                         Thread.Sleep(1000);
-                                        _strQueryResponse = Convert.ToString(oVPType.InvokeMember("ExecuteXMLQuery", System.Reflection.BindingFlags.InvokeMethod, null, objViewPointDLL, _strPassingArugments));
+                                        _strQueryResponse = Convert.ToString(oVPType.InvokeMember("ExecuteXMLQuery", System.Reflection.BindingFlags.InvokeMethod, null, objViewPointDLL, _strPassingArguments));
                                         xmlDocTicket.LoadXml(_strQueryResponse);
 
                                         if (Convert.ToString(ConfigurationManager.AppSettings["Debug"]).ToUpper() == "TRUE")
                                         {
-                                            Utilities.WriteXMLFile(_strPassingArugments[0], _strRecLoc + tempTktNumArr[intArrTickSec].Trim() + "Request", "GetPNRData");
+                                            Utilities.WriteXMLFile(_strPassingArguments[0], _strRecLoc + tempTktNumArr[intArrTickSec].Trim() + "Request", "GetPNRData");
                                             Utilities.WriteXMLFile(_strQueryResponse, _strRecLoc + tempTktNumArr[intArrTickSec].Trim() + "Response", "GetPNRData");
                                         }
 
@@ -659,16 +659,16 @@ namespace ETR
             int intLineNoCount = 0;
             string strLineNo = "";
             string strXMLString = "";
-            object[] oPassingArugments_1_0;
+            object[] oPassingArguments_1_0;
 
             //Check whether "VndLoc.xml" exist
-            object[] oPassingArugments_0_Int;
+            object[] oPassingArguments_0_Int;
             bool blnFlag = false;
             bool blnFlagMore = false;
                         
-            oPassingArugments_0_Int = new object[1] { 0 };
+            oPassingArguments_0_Int = new object[1] { 0 };
             // GetMore argument pair, reused unchanged on every page request.
-            oPassingArugments_1_0 = new object[2] { 1, 0 };
+            oPassingArguments_1_0 = new object[2] { 1, 0 };
             blnFlag = false;
             blnFlagMore = false;
             
@@ -691,15 +691,15 @@ namespace ETR
                     strXMLString = "<VndLocInfo><VndAirlineAry>";
 
                     //Obtain the travel agency code with the company code
-                    _strMakeEntryArugments[0] = "<FORMAT>RPTD/GB/288</FORMAT>";
-                    oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArugments);
+                    _strMakeEntryArguments[0] = "<FORMAT>RPTD/GB/288</FORMAT>";
+                    oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArguments);
 
                     // All continuation pages are fetched before reading. NumResponseLines and
                     // ResponseLine then cover the whole reply.
                     blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                     while (blnFlagMore)
                     {
-                        oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTE, oPassingArugments_1_0);
+                        oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTE, oPassingArguments_1_0);
                         blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                     }
 
@@ -707,8 +707,8 @@ namespace ETR
 
                     for (int intCount = 0; intCount < intLineNoCount; intCount++)
                     {
-                        oPassingArugments_0_Int[0] = intCount;
-                        strLineNo = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArugments_0_Int)) + "\r\n";
+                        oPassingArguments_0_Int[0] = intCount;
+                        strLineNo = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArguments_0_Int)) + "\r\n";
 
                         // Five fixed-width fields per match: digits, digit, code, digits, code.
                         // Only groups 3 and 5 are stored, and a line may yield several matches.
@@ -866,17 +866,17 @@ namespace ETR
                 {
                     // Entries are FQ lines, P lines and four-character "/Cxx" fragments, in the
                     // order FareQuoteHistoryData found them.
-                    Array arrResponce = arrFQHistory.ToArray(typeof(string));
+                    Array arrResponse = arrFQHistory.ToArray(typeof(string));
 
-                    if (arrResponce.Length > 0)
+                    if (arrResponse.Length > 0)
                     {
-                        for (int i = 0; i < arrResponce.Length; i++)
+                        for (int i = 0; i < arrResponse.Length; i++)
                         {
                             // Every entry has at least two characters: "/C" fragments have four,
                             // and FQ and P lines match longer patterns.
-                            if (arrResponce.GetValue(i).ToString().Substring(0, 2).Trim() == "FQ")
+                            if (arrResponse.GetValue(i).ToString().Substring(0, 2).Trim() == "FQ")
                             {
-                                strTempFareQuoteLines = arrResponce.GetValue(i).ToString();
+                                strTempFareQuoteLines = arrResponse.GetValue(i).ToString();
                                 // The fourth space-separated token minus its first character is
                                 // the segment list, for example "S1.3-5" gives "1.3-5".
                                 strTempFareQuoteLines = strTempFareQuoteLines.Split(' ')[3].Substring(1);
@@ -914,9 +914,9 @@ namespace ETR
                                 // The plating carrier is the first "/C" fragment at or after this
                                 // FQ line. It applies to the following P lines until the next FQ
                                 // line replaces it.
-                                for (int y = i; y < arrResponce.Length; y++)
+                                for (int y = i; y < arrResponse.Length; y++)
                                 {
-                                    string strTempPlatingCarrier = arrResponce.GetValue(y).ToString().Trim();
+                                    string strTempPlatingCarrier = arrResponse.GetValue(y).ToString().Trim();
 
                                     if (Regex.IsMatch(strTempPlatingCarrier, @"^/C[A-Z]"))
                                     {
@@ -928,11 +928,11 @@ namespace ETR
 
                             // Entries are trimmed to two characters before comparing, so "P1 ..."
                             // passes as "P".
-                            if (arrResponce.GetValue(i).ToString().Substring(0, 2).Trim() == "P")
+                            if (arrResponse.GetValue(i).ToString().Substring(0, 2).Trim() == "P")
                             {
                                 // Splits on single spaces, so the fixed token positions below
                                 // depend on the exact column spacing of the history line.
-                                strTempPNum = arrResponce.GetValue(i).ToString().Split(' ');
+                                strTempPNum = arrResponse.GetValue(i).ToString().Split(' ');
                             }
                             
                             if (strTempPNum != null)
@@ -984,15 +984,15 @@ namespace ETR
                                         // Conjunctive numbers are queried by their first number
                                         // only, as in GetPNRData.
                                         tempTktNumArrConj = tempTktNum.ToString().Split('-');
-                                        _strPassingArugments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArrConj[0].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
+                                        _strPassingArguments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArrConj[0].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
                                     }
                                     else
                                     {
-                                        _strPassingArugments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNum.Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
+                                        _strPassingArguments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNum.Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
                                     }
 
-                                    _strPassingArugments[1] = _strAppVndSourceDet;
-                                    _strQueryResponse = Convert.ToString(oVPType.InvokeMember("ExecuteXMLQuery", System.Reflection.BindingFlags.InvokeMethod, null, objViewPointDLL, _strPassingArugments));
+                                    _strPassingArguments[1] = _strAppVndSourceDet;
+                                    _strQueryResponse = Convert.ToString(oVPType.InvokeMember("ExecuteXMLQuery", System.Reflection.BindingFlags.InvokeMethod, null, objViewPointDLL, _strPassingArguments));
                                     xmlDocTicket.LoadXml(_strQueryResponse);
 
                                     if (tempTktNum.Length < 13)
@@ -1172,12 +1172,12 @@ namespace ETR
             ArrayList arrResult = new ArrayList();
             
             object[] oPNRReadPneIdx;
-            object[] oPassingArugments_LINE;
+            object[] oPassingArguments_LINE;
             
             string[] oPassingLargeArguments;           
 
             oPNRReadPneIdx = new object[2] { 1, 0 };
-            oPassingArugments_LINE = new object[1] { 0 };
+            oPassingArguments_LINE = new object[1] { 0 };
             
             try
             {
@@ -1196,8 +1196,8 @@ namespace ETR
 
                 for (int i = 0; i < noOFLines; i++)
                 {
-                    oPassingArugments_LINE[0] = i;
-                    oTempXMLResponse = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArugments_LINE)) + "\r\n";
+                    oPassingArguments_LINE[0] = i;
+                    oTempXMLResponse = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArguments_LINE)) + "\r\n";
                     if (oTempXMLResponse.Contains("*****  TICKETED FARE DETAILS                     *****"))
                     {
                         // Skips the banner line itself.
@@ -1207,9 +1207,9 @@ namespace ETR
                         // ends the reply.
                         while (oTempXMLResponse != "<SOM/>" && i < noOFLines)
                         {
-                            oPassingArugments_LINE[0] = i;
+                            oPassingArguments_LINE[0] = i;
                             oTempXMLResponse =
-                                Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArugments_LINE)).
+                                Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArguments_LINE)).
                                 Replace("<CARRIAGE_RETURN/>", "");
 
                             // Blank lines and the bare end-of-page marker are ignored.
@@ -1267,10 +1267,10 @@ namespace ETR
             string strLineNo = "";
             string strXMLString = "";
 
-            object[] oPassingArugments_0;
-            object[] oPassingArugments_1;
+            object[] oPassingArguments_0;
+            object[] oPassingArguments_1;
 
-            string[] oPassingArugmentsRef;
+            string[] oPassingArgumentsRef;
 
             int intFreqFlyerAl = 0;
             string strFreqFlyerLine = "";
@@ -1282,13 +1282,13 @@ namespace ETR
             bool blnFlagReq = false;
             
             //Check whether "ViewFreqFlyerAc.xml" exist
-            object[] oPassingArugments_0_Int;
+            object[] oPassingArguments_0_Int;
             bool blnFlag = false;
 
-            oPassingArugments_0 = new object[2] { 1, 0 };
-            oPassingArugments_1 = new object[1] { 0 };
+            oPassingArguments_0 = new object[2] { 1, 0 };
+            oPassingArguments_1 = new object[1] { 0 };
 
-            oPassingArugmentsRef = new string[1] { "" };
+            oPassingArgumentsRef = new string[1] { "" };
             strFreqFlyerAirLine = "(^/\\*[A-Z]{1})|(^/[A-Z]{2})";
             // Splits on a two-letter code followed by a dash. The capture group makes Regex.Split
             // keep each code in the result. For example, "AB - NAME  CD - NAME" gives ["", "AB -",
@@ -1300,7 +1300,7 @@ namespace ETR
             blnDTFlagMore = false;
             blnFlagReq = false;
 
-            oPassingArugments_0_Int = new object[1] { 0 };
+            oPassingArguments_0_Int = new object[1] { 0 };
             blnFlag = false;
 
             FileInfo fileViewFreqFlyerAcInfo = new FileInfo(Utilities.GetAppPath(ConfigurationManager.AppSettings["FFDetailsFileName"].ToString() + ".xml"));
@@ -1317,8 +1317,8 @@ namespace ETR
 
                 if (!blnFlag)
                 {
-                    _strMakeEntryArugments[0] = "<FORMAT>DCA</FORMAT>";
-                    oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArugments);
+                    _strMakeEntryArguments[0] = "<FORMAT>DCA</FORMAT>";
+                    oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArguments);
                     
                     strFreqFlyerAirLine = "(^/\\*[A-Z]{1})|(^/[A-Z]{2})";
                     strXMLString = "<FreqFlyerInfo>";
@@ -1326,7 +1326,7 @@ namespace ETR
                     blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                     while (blnFlagMore)
                     {
-                        oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTE, oPassingArugments_0);
+                        oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTE, oPassingArguments_0);
                         blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                     }
 
@@ -1334,8 +1334,8 @@ namespace ETR
 
                     for (int intCount = 0; intCount < intLineNoCount; intCount++)
                     {
-                        oPassingArugments_0_Int[0] = intCount;
-                        strLineNo = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArugments_0_Int));
+                        oPassingArguments_0_Int[0] = intCount;
+                        strLineNo = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPassingArguments_0_Int));
 
                         // Data starts after the "CODE" header line. If no header appears within
                         // the first three lines, the scan stops and an empty file is written.
@@ -1358,15 +1358,15 @@ namespace ETR
                                 {
                                     strXMLString = strXMLString + "<Alliance code='" + strLineNo.Substring(0, 3) + "'>";
 
-                                    oPassingArugmentsRef = new string[1] { "<FORMAT>DCA" + strLineNo.Substring(0, 3) + "</FORMAT>" };
+                                    oPassingArgumentsRef = new string[1] { "<FORMAT>DCA" + strLineNo.Substring(0, 3) + "</FORMAT>" };
 
                                     // Uses the second emulator object, so objTE's alliance list
                                     // stays readable while each alliance's members are read.
-                                    oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTERefFF, oPassingArugmentsRef);
+                                    oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTERefFF, oPassingArgumentsRef);
                                     blnDTFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTERefFF, null));
                                     while (blnDTFlagMore)
                                     {
-                                        oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTERefFF, oPassingArugments_0);
+                                        oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTERefFF, oPassingArguments_0);
                                         blnDTFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTERefFF, null));
                                     }
 
@@ -1376,8 +1376,8 @@ namespace ETR
 
                                     for (short i = 0; i < intFreqFlyerAl; i++)
                                     {
-                                        oPassingArugments_1[0] = i;
-                                        strFreqFlyerLine = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTERefFF, oPassingArugments_1));
+                                        oPassingArguments_1[0] = i;
+                                        strFreqFlyerLine = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTERefFF, oPassingArguments_1));
 
                                         if (Regex.IsMatch(strFreqFlyerLine, strFreqFlyerLength))
                                         {
@@ -1575,12 +1575,12 @@ namespace ETR
                 object[] oPNRReadPneIdx;
                 string tempAirFullCityName;
                 string strFinalAns = "";
-                string[] strPassingArugments;
+                string[] strPassingArguments;
                 ArrayList arrResult = new ArrayList();
 
                 oPNRReadPneIdx = new object[1] { 0 };
-                strPassingArugments = new string[1] { "<FORMAT>.AD " + strTicketAirlineName.Trim() + "</FORMAT>" };
-                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, strPassingArugments);
+                strPassingArguments = new string[1] { "<FORMAT>.AD " + strTicketAirlineName.Trim() + "</FORMAT>" };
+                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, strPassingArguments);
 
                 flagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                 while (flagMore)
@@ -1647,14 +1647,14 @@ namespace ETR
                 bool flagMore = false;
                 object[] oPNRReadPneIdx;
                 string strTempAirportCityName;
-                string[] strPassingArugments;
+                string[] strPassingArguments;
                 bool blnSecSearch = false;
                 bool blnThrSearch = false;
                 ArrayList arrResult = new ArrayList();
 
                 oPNRReadPneIdx = new object[1] { 0 };
-                strPassingArugments = new string[1] { "<FORMAT>.CD " + strAirportCityName.Trim() + "</FORMAT>" };
-                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, strPassingArugments);
+                strPassingArguments = new string[1] { "<FORMAT>.CD " + strAirportCityName.Trim() + "</FORMAT>" };
+                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, strPassingArguments);
 
                 flagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                 while (flagMore)
@@ -1842,17 +1842,17 @@ namespace ETR
                 bool blnMatchClassCategoryTicket = false;
                 bool blnFlagMore = false;                
                 object[] oPNRReadPneIdx;
-                string[] strPassingArugments;
+                string[] strPassingArguments;
                 string strTempCabinClass, tempClassCategory, tempBookingClass;
                 
                 ArrayList arrResult = new ArrayList();
                 oPNRReadPneIdx = new object[1] { 0 };                
-                strPassingArugments = new string[1] { "<FORMAT>GC*200/11</FORMAT>" };
+                strPassingArguments = new string[1] { "<FORMAT>GC*200/11</FORMAT>" };
                 strTempCabinClass = "";
                 tempClassCategory = "";
                 tempBookingClass = "";                                
                 
-                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, strPassingArugments);
+                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, strPassingArguments);
 
                 blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                 while (blnFlagMore)
@@ -1971,8 +1971,8 @@ namespace ETR
                 CreateVLOCXMLFile();
                 CreateFFDetailsXMLFile();
                
-                _strMakeEntryArugments[0] = "<FORMAT>*HTE</FORMAT>";
-                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArugments);
+                _strMakeEntryArguments[0] = "<FORMAT>*HTE</FORMAT>";
+                oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArguments);
 
                 flagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                 while (flagMore)
