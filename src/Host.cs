@@ -712,15 +712,15 @@ namespace ETR
 
                         // Five fixed-width fields per match: digits, digit, code, digits, code.
                         // Only groups 3 and 5 are stored, and a line may yield several matches.
-                        foreach (Match intCompanyCodes in Regex.Matches(strLineNo, @"([0-9]{3}[ ]*)([0-9]{1}[ ]*)([0-9A-Z]{2}[ ]*)([0-9]{2}[ ]*)([0-9A-Z]{2}[ ]*)"))
+                        foreach (Match objCompanyCodes in Regex.Matches(strLineNo, @"([0-9]{3}[ ]*)([0-9]{1}[ ]*)([0-9A-Z]{2}[ ]*)([0-9]{2}[ ]*)([0-9A-Z]{2}[ ]*)"))
                         {
-                            GroupCollection tr = intCompanyCodes.Groups;
+                            GroupCollection objCodeGroups = objCompanyCodes.Groups;
 
                             // AirlineCode is always written directly before its VndAirlineCode.
                             // GetCarrierRecLoc depends on this, because it reads the vendor code
                             // through NextSibling.
-                            strXMLString = strXMLString + "<AirlineCode>" + (tr[3].ToString().Trim()) + "</AirlineCode>";
-                            strXMLString = strXMLString + "<VndAirlineCode>" + (tr[5].ToString().Trim()) + "</VndAirlineCode>";
+                            strXMLString = strXMLString + "<AirlineCode>" + (objCodeGroups[3].ToString().Trim()) + "</AirlineCode>";
+                            strXMLString = strXMLString + "<VndAirlineCode>" + (objCodeGroups[5].ToString().Trim()) + "</VndAirlineCode>";
                         }
                     }
 
@@ -1171,12 +1171,12 @@ namespace ETR
             string oTempXMLResponse = "";                       
             ArrayList arrResult = new ArrayList();
             
-            object[] oPNRReadPneIdx;
+            object[] oPNRReadCidIdx;
             object[] oPassingArguments_LINE;
             
             string[] oPassingLargeArguments;           
 
-            oPNRReadPneIdx = new object[2] { 1, 0 };
+            oPNRReadCidIdx = new object[2] { 1, 0 };
             oPassingArguments_LINE = new object[1] { 0 };
             
             try
@@ -1188,7 +1188,7 @@ namespace ETR
                 blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                 while (blnFlagMore)
                 {
-                    oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTE, oPNRReadPneIdx);
+                    oTEType.InvokeMember("GetMore", System.Reflection.BindingFlags.InvokeMethod, null, objTE, oPNRReadCidIdx);
                     blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
                 }
 
@@ -1274,8 +1274,8 @@ namespace ETR
 
             int intFreqFlyerAl = 0;
             string strFreqFlyerLine = "";
-            string strFreqFlyerLength = "";
-            string strFreqFlyerAirLine = "";
+            string strFreqFlyerAirlineCode = "";
+            string strFreqFlyerAlliance = "";
 
             bool blnFlagMore = false;
             bool blnDTFlagMore = false;
@@ -1289,11 +1289,11 @@ namespace ETR
             oPassingArguments_1 = new object[1] { 0 };
 
             oPassingArgumentsRef = new string[1] { "" };
-            strFreqFlyerAirLine = "(^/\\*[A-Z]{1})|(^/[A-Z]{2})";
+            strFreqFlyerAlliance = "(^/\\*[A-Z]{1})|(^/[A-Z]{2})";
             // Splits on a two-letter code followed by a dash. The capture group makes Regex.Split
             // keep each code in the result. For example, "AB - NAME  CD - NAME" gives ["", "AB -",
             // " NAME  ", "CD -", " NAME"], so indexes 1 and 3 are the two codes.
-            strFreqFlyerLength = @"(\s*[A-Z]{2}\s*\-)";
+            strFreqFlyerAirlineCode = @"(\s*[A-Z]{2}\s*\-)";
 
             intFreqFlyerAl = 0;
             blnFlagMore = false;
@@ -1320,7 +1320,7 @@ namespace ETR
                     _strMakeEntryArguments[0] = "<FORMAT>DCA</FORMAT>";
                     oTEType.InvokeMember("MakeEntry", System.Reflection.BindingFlags.InvokeMethod, null, objTE, _strMakeEntryArguments);
                     
-                    strFreqFlyerAirLine = "(^/\\*[A-Z]{1})|(^/[A-Z]{2})";
+                    strFreqFlyerAlliance = "(^/\\*[A-Z]{1})|(^/[A-Z]{2})";
                     strXMLString = "<FreqFlyerInfo>";
 
                     blnFlagMore = Convert.ToBoolean(oTEType.InvokeMember("more", System.Reflection.BindingFlags.GetProperty, null, objTE, null));
@@ -1351,7 +1351,7 @@ namespace ETR
 
                         if (blnFlagReq == true)
                         {
-                            if (Regex.IsMatch(strLineNo, strFreqFlyerAirLine))
+                            if (Regex.IsMatch(strLineNo, strFreqFlyerAlliance))
                             {
                                 // This alliance code is deliberately not expanded.
                                 if (strLineNo.Substring(0, 3).Trim() != "/OW")
@@ -1379,20 +1379,20 @@ namespace ETR
                                         oPassingArguments_1[0] = i;
                                         strFreqFlyerLine = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTERefFF, oPassingArguments_1));
 
-                                        if (Regex.IsMatch(strFreqFlyerLine, strFreqFlyerLength))
+                                        if (Regex.IsMatch(strFreqFlyerLine, strFreqFlyerAirlineCode))
                                         {
-                                            int intFrequentRecords = Regex.Split(strFreqFlyerLine, strFreqFlyerLength).Length;
+                                            int intFrequentRecords = Regex.Split(strFreqFlyerLine, strFreqFlyerAirlineCode).Length;
 
                                             // More than three parts means a second code sits on
                                             // the same line. At most two codes are taken per line.
                                             if (intFrequentRecords > 3)
                                             {
-                                                strXMLString = strXMLString + "<AirlineCode>" + Regex.Split(strFreqFlyerLine, strFreqFlyerLength)[1].Trim().Replace("-", "").Trim() + "</AirlineCode>";
-                                                strXMLString = strXMLString + "<AirlineCode>" + Regex.Split(strFreqFlyerLine, strFreqFlyerLength)[3].Trim().Replace("-", "").Trim() + "</AirlineCode>";
+                                                strXMLString = strXMLString + "<AirlineCode>" + Regex.Split(strFreqFlyerLine, strFreqFlyerAirlineCode)[1].Trim().Replace("-", "").Trim() + "</AirlineCode>";
+                                                strXMLString = strXMLString + "<AirlineCode>" + Regex.Split(strFreqFlyerLine, strFreqFlyerAirlineCode)[3].Trim().Replace("-", "").Trim() + "</AirlineCode>";
                                             }
                                             else
                                             {
-                                                strXMLString = strXMLString + "<AirlineCode>" + Regex.Split(strFreqFlyerLine, strFreqFlyerLength)[1].Trim().Replace("-", "").Trim() + "</AirlineCode>";
+                                                strXMLString = strXMLString + "<AirlineCode>" + Regex.Split(strFreqFlyerLine, strFreqFlyerAirlineCode)[1].Trim().Replace("-", "").Trim() + "</AirlineCode>";
                                             }
 
                                         }
@@ -1508,12 +1508,12 @@ namespace ETR
         // Getting Pax NAme
         private void GetPaxName(Ticket objTicket, string strAbsNameNum, string[] tempInitialTitleArr)
         {
-            string strFirstNameThFPrim = "";
-            string strLastNameTh = "";
+            string strFirstName = "";
+            string strLastName = "";
             bool blnPrevNodeExist = false;
             try
             {
-                strFirstNameThFPrim = _objXMLPNR.SelectSingleNode("//PNRBFRetrieve/FNameInfo[AbsNameNum=" + strAbsNameNum + "]/FName").InnerText.Trim();
+                strFirstName = _objXMLPNR.SelectSingleNode("//PNRBFRetrieve/FNameInfo[AbsNameNum=" + strAbsNameNum + "]/FName").InnerText.Trim();
                 XmlNode xnPrevSiblingFName = _objXMLPNR.SelectSingleNode("//PNRBFRetrieve/FNameInfo[AbsNameNum=" + strAbsNameNum + "]").PreviousSibling;                
                 
                 if (xnPrevSiblingFName.Name == "LNameInfo")
@@ -1534,7 +1534,7 @@ namespace ETR
                     }
                 }
 
-                if (blnPrevNodeExist) strLastNameTh = xnPrevSiblingFName.SelectSingleNode("LName").InnerText.Trim();
+                if (blnPrevNodeExist) strLastName = xnPrevSiblingFName.SelectSingleNode("LName").InnerText.Trim();
                 
                 //Initial Title to be removed in Name
                 for (int i = 0; i < tempInitialTitleArr.Length; i++)
@@ -1542,12 +1542,12 @@ namespace ETR
                     // Strips the first configured title found at the end of the name, provided the
                     // name is longer than the title. For example, "JOHNMR" with "MR" gives "JOHN",
                     // while a name that is only "MR" is kept.
-                    bool flag = strFirstNameThFPrim.EndsWith(tempInitialTitleArr[i].Trim());
+                    bool flag = strFirstName.EndsWith(tempInitialTitleArr[i].Trim());
                     if (flag)
                     {
-                        if (strFirstNameThFPrim.Trim().Length > tempInitialTitleArr[i].Trim().Length)
+                        if (strFirstName.Trim().Length > tempInitialTitleArr[i].Trim().Length)
                         {
-                            strFirstNameThFPrim = strFirstNameThFPrim.Remove(strFirstNameThFPrim.LastIndexOf(tempInitialTitleArr[i].Trim()));
+                            strFirstName = strFirstName.Remove(strFirstName.LastIndexOf(tempInitialTitleArr[i].Trim()));
                             break;
                         }
                     }
@@ -1555,8 +1555,8 @@ namespace ETR
 
                 // Both properties get the same combined "LAST/FIRST" value. If no surname was
                 // found, the value starts with "/".
-                objTicket.FirstName = strLastNameTh.Trim() + "/" + strFirstNameThFPrim.Trim();
-                objTicket.LastName = strLastNameTh.Trim() + "/" + strFirstNameThFPrim.Trim();
+                objTicket.FirstName = strLastName.Trim() + "/" + strFirstName.Trim();
+                objTicket.LastName = strLastName.Trim() + "/" + strFirstName.Trim();
             }
             catch (Exception ex)
             {
@@ -1573,7 +1573,7 @@ namespace ETR
             {
                 bool flagMore = false;
                 object[] oPNRReadPneIdx;
-                string tempAirFullCityName;
+                string strAirlineNamePattern;
                 string strFinalAns = "";
                 string[] strPassingArguments;
                 ArrayList arrResult = new ArrayList();
@@ -1599,7 +1599,7 @@ namespace ETR
                 }
 
                 
-                tempAirFullCityName = "([0-9]{3}\\s{1})(([A-Za-z]{1,50}\\s)*)";
+                strAirlineNamePattern = "([0-9]{3}\\s{1})(([A-Za-z]{1,50}\\s)*)";
 
                 for (int a = 0; a < objTicketArrList.Count; a++)
                 {
@@ -1616,12 +1616,12 @@ namespace ETR
                             // pattern against the carrier code, not as a literal.
                             if (Regex.IsMatch(tempObjSegmentInfo.FlightNumber.Substring(0, 2).Trim(), arrResult[j].ToString().Substring(0, 2).Trim()))
                             {
-                                if (Regex.IsMatch(arrResult[j].ToString(), tempAirFullCityName))
+                                if (Regex.IsMatch(arrResult[j].ToString(), strAirlineNamePattern))
                                 {
-                                    int intAirLineNoOfLength = Regex.Split(arrResult[j].ToString(), tempAirFullCityName).Length;
+                                    int intAirLineNoOfLength = Regex.Split(arrResult[j].ToString(), strAirlineNamePattern).Length;
 
                                     // Piece 2 is the whole captured name, cut to 40 characters.
-                                    strFinalAns = Regex.Split(arrResult[j].ToString(), tempAirFullCityName)[2].PadRight(40).Substring(0, 40).Trim();
+                                    strFinalAns = Regex.Split(arrResult[j].ToString(), strAirlineNamePattern)[2].PadRight(40).Substring(0, 40).Trim();
                                     tempObjSegmentInfo.CarrierNameInfo = strFinalAns;
                                     break;
                                 }
@@ -1648,8 +1648,8 @@ namespace ETR
                 object[] oPNRReadPneIdx;
                 string strTempAirportCityName;
                 string[] strPassingArguments;
-                bool blnSecSearch = false;
-                bool blnThrSearch = false;
+                bool blnStartAirportFound = false;
+                bool blnEndAirportFound = false;
                 ArrayList arrResult = new ArrayList();
 
                 oPNRReadPneIdx = new object[1] { 0 };
@@ -1679,8 +1679,8 @@ namespace ETR
                     
                     for (int j = 0; j < tempObjTicket.objSegmentsCollection.Count; j++)
                     {
-                        blnSecSearch = false;
-                        blnThrSearch = false;
+                        blnStartAirportFound = false;
+                        blnEndAirportFound = false;
                         Segment tempObjSegmentInfo = (Segment)tempObjTicket.objSegmentsCollection[j];
 
                         for (int i = 0; i < numLines; i++)
@@ -1691,18 +1691,18 @@ namespace ETR
                                 // for all remaining segments.
                                 strTempAirportCityName = arrResult[i].ToString().Substring(6, 25).Trim();
                                 tempObjSegmentInfo.StartAirportName = strTempAirportCityName;
-                                blnSecSearch = true;
+                                blnStartAirportFound = true;
                             }
                             if (tempObjSegmentInfo.EndAirport.Substring(0, 3).Trim() == arrResult[i].ToString().Substring(0, 3).Trim())
                             {
                                 strTempAirportCityName = arrResult[i].ToString().Substring(6, 25).Trim();
                                 tempObjSegmentInfo.EndAirportName = strTempAirportCityName;
-                                blnThrSearch = true;
+                                blnEndAirportFound = true;
                             }
 
                             // Stops scanning once both ends of the segment are named. Later lines
                             // could otherwise overwrite them.
-                            if (blnSecSearch && blnThrSearch)
+                            if (blnStartAirportFound && blnEndAirportFound)
                             {
                                 break;
                             }
