@@ -408,7 +408,7 @@ namespace ETR
 
                                         for (int intTicketSecLoop = 0; intTicketSecLoop < tempTktNumArr.Length; intTicketSecLoop++)
                                         {
-                                            if (arrTktSelected[intArrSelected].ToString() == tempTktNumArr[intTicketSecLoop].ToString())
+                                            if (arrTktSelected[intArrSelected].ToString() == tempTktNumArr[intTicketSecLoop])
                                             {
                                                 intArrTickSec = intTicketSecLoop;
                                                 blnTicketSelected = true;
@@ -426,9 +426,9 @@ namespace ETR
                                         // For a conjunctive number such as "1251234567890-91",
                                         // only the part before the dash is sent to the e-ticket
                                         // query.
-                                        if (tempTktNumArr[intArrTickSec].ToString().IndexOf("-") != -1)
+                                        if (tempTktNumArr[intArrTickSec].IndexOf("-") != -1)
                                         {
-                                            tempTktNumArrConj = tempTktNumArr[intArrTickSec].ToString().Split('-');
+                                            tempTktNumArrConj = tempTktNumArr[intArrTickSec].Split('-');
                                             _strPassingArguments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArrConj[0].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
                                         }
                                         else
@@ -474,7 +474,7 @@ namespace ETR
                                         // Any type other than "E" is blanked, which makes
                                         // CheckMandatoryData fail. Only electronic tickets reach
                                         // the output list.
-                                        if (objTicket.TicketType.Trim().ToString() != "E") objTicket.TicketType = "";
+                                        if (objTicket.TicketType.Trim() != "E") objTicket.TicketType = "";
                                         CheckMandatoryData(objTicket.TicketType);
 
                                         objTicket.AbsNameNum = tempPaxAbsNameNumArr[intArrTickSec];
@@ -815,8 +815,7 @@ namespace ETR
                     else if (strInputTime.Length == 2) strInputTime = "00" + strInputTime;
                     else if (strInputTime.Length == 1) strInputTime = "000" + strInputTime;
 
-                    DateTime dtResult = new DateTime();
-                    dtResult = DateTime.Now.Date;
+                    DateTime dtResult = DateTime.Now.Date;
                     dtResult = dtResult.AddHours(Convert.ToInt32(strInputTime.Substring(0, 2)));
                     dtResult = dtResult.AddMinutes(Convert.ToInt32(strInputTime.Substring(2, 2)));
 
@@ -841,7 +840,7 @@ namespace ETR
         {
             // The flag is sticky: once one value is blank, it stays set until the caller resets
             // it. A null argument throws instead of setting the flag.
-            if (strMandatoryData.ToString().Trim() == "") _blnMandatoryDataFail = true;
+            if (strMandatoryData.Trim() == "") _blnMandatoryDataFail = true;
         }
         #endregion
 
@@ -849,8 +848,7 @@ namespace ETR
         // Getting ticket details from FF*TXT region
         private ArrayList TicketDetailsFFHistory()
         {            
-            ArrayList arrFQHistory = new ArrayList();
-            arrFQHistory = FareQuoteHistoryData();
+            ArrayList arrFQHistory = FareQuoteHistoryData();
             string[] strTempArr = null;
             string[] strTempPNum = null;
             string strTempFareQuoteLines = "";
@@ -882,7 +880,6 @@ namespace ETR
                                 strTempFareQuoteLines = strTempFareQuoteLines.Split(' ')[3].Substring(1);
 
                                 int j = 0;
-                                arrSegments = null;
                                 arrSegments = new ArrayList();
                                 
                                 if (strTempFareQuoteLines.Length > 0)
@@ -894,7 +891,7 @@ namespace ETR
                                     // with null.
                                     for (j = 0; j < strTempArr.Length; j++)
                                     {
-                                        if (strTempArr[j].Contains("-").Equals(true))
+                                        if (strTempArr[j].Contains("-"))
                                         {
                                             int intLoopStart = Convert.ToInt32(strTempArr[j].Split('-')[0]);
                                             int intLoopEnd = Convert.ToInt32(strTempArr[j].Split('-')[1]);
@@ -920,7 +917,7 @@ namespace ETR
 
                                     if (Regex.IsMatch(strTempPlatingCarrier, @"^/C[A-Z]"))
                                     {
-                                        tempPlatingCarrier = strTempPlatingCarrier.Substring(2, strTempPlatingCarrier.Length - 2).ToString();
+                                        tempPlatingCarrier = strTempPlatingCarrier.Substring(2, strTempPlatingCarrier.Length - 2);
                                         break;
                                     }
                                 }                                                            
@@ -957,7 +954,7 @@ namespace ETR
 
                                 for (int z = 0; z < arrTktSelected.Count; z++)
                                 {
-                                    if (arrTktSelected[z].ToString() == tempTktNum.Trim().ToString())
+                                    if (arrTktSelected[z].ToString() == tempTktNum.Trim())
                                     {
                                         blnRespectiveTicket = true;
                                         break;
@@ -979,11 +976,11 @@ namespace ETR
                                     objTicket = new Ticket();
                                     tempTktNumArrConj = null;
 
-                                    if (tempTktNum.ToString().Contains("-").Equals(true))
+                                    if (tempTktNum.Contains("-"))
                                     {
                                         // Conjunctive numbers are queried by their first number
                                         // only, as in GetPNRData.
-                                        tempTktNumArrConj = tempTktNum.ToString().Split('-');
+                                        tempTktNumArrConj = tempTktNum.Split('-');
                                         _strPassingArguments[0] = "<ETicketRetrieval_1_0><EticketRetrievalMods><TicketNumber><TktNum>" + tempTktNumArrConj[0].Trim() + "</TktNum></TicketNumber></EticketRetrievalMods></ETicketRetrieval_1_0>";
                                     }
                                     else
@@ -1010,7 +1007,7 @@ namespace ETR
                                     objTicket.TicketNumber = tempTktNum.Trim().Substring(3);
                                     CheckMandatoryData(objTicket.TicketNumber);
                                     objTicket.TicketType = tempTktType;
-                                    if (objTicket.TicketType.Trim().ToString() != "E") objTicket.TicketType = "";
+                                    if (objTicket.TicketType.Trim() != "E") objTicket.TicketType = "";
                                     CheckMandatoryData(objTicket.TicketType);
                                     // Drops the leading letter of the passenger token, for example
                                     // "P1" becomes "1".
@@ -1213,28 +1210,28 @@ namespace ETR
                                 Replace("<CARRIAGE_RETURN/>", "");
 
                             // Blank lines and the bare end-of-page marker are ignored.
-                            if (oTempXMLResponse.ToString().Trim() != "" && oTempXMLResponse.ToString() != ")<SOM/>")
+                            if (oTempXMLResponse.Trim() != "" && oTempXMLResponse != ")<SOM/>")
                             {
                                 // "[1-99]" is a one-character class of the digits 1 to 9. Only
                                 // "FQ1" to "FQ9" match after the first four characters are
                                 // trimmed, and "FQ10" does not. The same applies to P lines below.
-                                if (System.Text.RegularExpressions.Regex.IsMatch(oTempXMLResponse.Substring(0, 4).ToString().ToUpper().Trim(), @"^FQ[1-99]$"))
+                                if (System.Text.RegularExpressions.Regex.IsMatch(oTempXMLResponse.Substring(0, 4).ToUpper().Trim(), @"^FQ[1-99]$"))
                                 {
                                     arrResult.Add(oTempXMLResponse);
                                     intFQCount++;
                                 }
 
-                                if (System.Text.RegularExpressions.Regex.IsMatch(oTempXMLResponse.Substring(0, 4).ToString().ToUpper().Trim(), @"^P[1-99]$"))
+                                if (System.Text.RegularExpressions.Regex.IsMatch(oTempXMLResponse.Substring(0, 4).ToUpper().Trim(), @"^P[1-99]$"))
                                 {
                                     arrResult.Add(oTempXMLResponse);
                                 }
 
                                 // Only T lines that contain "/C" are checked. The fragment is
                                 // taken as "/C" plus the next two characters.
-                                if (oTempXMLResponse.Substring(0, 2).Trim().ToString().ToUpper() == "T"
+                                if (oTempXMLResponse.Substring(0, 2).Trim().ToUpper() == "T"
                                         && oTempXMLResponse.Contains("/C") == true)
                                 {
-                                    if (System.Text.RegularExpressions.Regex.IsMatch(oTempXMLResponse.Substring(oTempXMLResponse.IndexOf("/C"), 4).ToString().ToUpper().Trim(), @"^/C[A-Z]"))
+                                    if (System.Text.RegularExpressions.Regex.IsMatch(oTempXMLResponse.Substring(oTempXMLResponse.IndexOf("/C"), 4).ToUpper().Trim(), @"^/C[A-Z]"))
                                     {
                                         arrResult.Add(oTempXMLResponse.Substring(oTempXMLResponse.IndexOf("/C"), 4));
                                     }
@@ -1603,8 +1600,7 @@ namespace ETR
 
                 for (int a = 0; a < objTicketArrList.Count; a++)
                 {
-                    Ticket tempObjTicket = new Ticket();
-                    tempObjTicket = (Ticket)objTicketArrList[a];
+                    Ticket tempObjTicket = (Ticket)objTicketArrList[a];
 
                     for (int i = 0; i < tempObjTicket.objSegmentsCollection.Count; i++)
                     {
@@ -1618,8 +1614,6 @@ namespace ETR
                             {
                                 if (Regex.IsMatch(arrResult[j].ToString(), strAirlineNamePattern))
                                 {
-                                    int intAirLineNoOfLength = Regex.Split(arrResult[j].ToString(), strAirlineNamePattern).Length;
-
                                     // Piece 2 is the whole captured name, cut to 40 characters.
                                     strFinalAns = Regex.Split(arrResult[j].ToString(), strAirlineNamePattern)[2].PadRight(40).Substring(0, 40).Trim();
                                     tempObjSegmentInfo.CarrierNameInfo = strFinalAns;
@@ -1674,8 +1668,7 @@ namespace ETR
 
                 for (int k = 0; k < objTicketArrList.Count; k++)
                 {
-                    Ticket tempObjTicket = new Ticket();
-                    tempObjTicket = (Ticket)objTicketArrList[k];
+                    Ticket tempObjTicket = (Ticket)objTicketArrList[k];
                     
                     for (int j = 0; j < tempObjTicket.objSegmentsCollection.Count; j++)
                     {
@@ -1760,8 +1753,7 @@ namespace ETR
                     {
                         for (int i = 0; i < objTicketArrList.Count; i++)
                         {
-                            Ticket tempObjTicket = new Ticket();
-                            tempObjTicket = (Ticket)objTicketArrList[i];
+                            Ticket tempObjTicket = (Ticket)objTicketArrList[i];
 
                             for (int j = 0; j < tempObjTicket.objSegmentsCollection.Count; j++)
                             {
@@ -1774,8 +1766,8 @@ namespace ETR
                                     // Attribute order matters: the first attribute is compared
                                     // with the booking class, the second with the carrier code
                                     // taken from the flight number.
-                                    if (tempObjSegmentInfo.BookingClassCode.Trim() == xn[k].Attributes[0].Value.ToString().Trim()
-                                        && tempObjSegmentInfo.FlightNumber.Substring(0, 2).Trim() == xn[k].Attributes[1].Value.ToString().Trim())
+                                    if (tempObjSegmentInfo.BookingClassCode.Trim() == xn[k].Attributes[0].Value.Trim()
+                                        && tempObjSegmentInfo.FlightNumber.Substring(0, 2).Trim() == xn[k].Attributes[1].Value.Trim())
                                     {
                                         tempBookingClassCode = xn[k].InnerText.Trim();
                                         tempObjSegmentInfo.BookingClassName = tempBookingClassCode;
@@ -1868,7 +1860,7 @@ namespace ETR
                 for (int i = 0; i < numLines; i++)
                 {
                     oPNRReadPneIdx[0] = i;
-                    tempClassCategory = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", ""));
+                    tempClassCategory = oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", "");
                     
                     // Once the first category header is seen, every later line is taken until the
                     // MISCELLANEOUS header.
@@ -1877,7 +1869,7 @@ namespace ETR
                     {
                         blnMatchClassCategory = true;
 
-                        tempClassCategory = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", ""));
+                        tempClassCategory = oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", "");
                         if (Regex.IsMatch(tempClassCategory.Trim(), "(\\*\\*\\*\\s*(MISCELLANEOUS)\\s*\\*\\*\\*\\s*)"))
                         {
                             break;
@@ -1903,8 +1895,7 @@ namespace ETR
 
                 for (int i = 0; i < objTicketArrList.Count; i++)
                 {
-                    Ticket tempObjTicket = new Ticket();
-                    tempObjTicket = (Ticket)objTicketArrList[i];
+                    Ticket tempObjTicket = (Ticket)objTicketArrList[i];
 
                     for (int j = 0; j < tempObjTicket.objSegmentsCollection.Count; j++)
                     {
@@ -1987,7 +1978,7 @@ namespace ETR
 
                 //Check whether the response is an electronic ticket list
                 oPNRReadPneIdx[0] = 0;
-                strData = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", ""));
+                strData = oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", "");
                 // Asterisks are removed so the list header can be matched as plain words.
                 strData = strData.Replace("*", "");
 
@@ -1996,23 +1987,23 @@ namespace ETR
                     for (int s = 1; s < numLines; s++)
                     {
                         oPNRReadPneIdx[0] = s;
-                        strData = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", ""));
+                        strData = oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", "");
 
                         if (Regex.IsMatch(strData.Trim(), @"^*TE[0-999]"))
                         {
                             strData = strData.Replace("<SOM/>", "");
-                            strData = strData.Trim().ToString();
+                            strData = strData.Trim();
 
                             tempArrayList = new ArrayList();
                             // The last space-separated word becomes the first item and the text
                             // between the first and last spaces the second. The status item is
                             // always "".
-                            tempArrayList.Add(strData.Substring(strData.LastIndexOf(" "), strData.Length - strData.LastIndexOf(" ")).Trim().ToString());
-                            tempArrayList.Add(strData.Substring(strData.IndexOf(" "), strData.LastIndexOf(" ") - strData.IndexOf(" ")).Trim().ToString());
+                            tempArrayList.Add(strData.Substring(strData.LastIndexOf(" "), strData.Length - strData.LastIndexOf(" ")).Trim());
+                            tempArrayList.Add(strData.Substring(strData.IndexOf(" "), strData.LastIndexOf(" ") - strData.IndexOf(" ")).Trim());
                             tempArrayList.Add("");
 
 
-                            if (tempArrayList.Count != 0) (objArrayList).Add(tempArrayList);
+                            if (tempArrayList.Count != 0) objArrayList.Add(tempArrayList);
                         }
                     }
                 }
@@ -2023,18 +2014,18 @@ namespace ETR
                     for (int s = 0; s < numLines; s++)
                     {
                         oPNRReadPneIdx[0] = s;
-                        strData = Convert.ToString(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", ""));
+                        strData = oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", "");
                         if (Regex.IsMatch(strData.Trim(), @"^TKT:") && Regex.IsMatch(strData.Trim(), @"NAME:"))
                         {
                             strData = strData.Replace("<SOM/>", "");
-                            strData = strData.Trim().ToString();
+                            strData = strData.Trim();
 
                             tempArrayList = new ArrayList();
                             // TKT: is at position 0 after the ^TKT: match, so the length
                             // NAME:-index minus 4 spans exactly the text between the two labels,
                             // with spaces removed.
-                            tempArrayList.Add(strData.Substring(strData.IndexOf("TKT:") + 4, strData.IndexOf("NAME:") - 4).Replace(" ", "").Trim().ToString());
-                            tempArrayList.Add(strData.Substring(strData.IndexOf("NAME:") + 5, strData.Length - strData.LastIndexOf("NAME:")-5).Trim().ToString());
+                            tempArrayList.Add(strData.Substring(strData.IndexOf("TKT:") + 4, strData.IndexOf("NAME:") - 4).Replace(" ", "").Trim());
+                            tempArrayList.Add(strData.Substring(strData.IndexOf("NAME:") + 5, strData.Length - strData.LastIndexOf("NAME:")-5).Trim());
                         }
                         else
                         {
@@ -2069,7 +2060,7 @@ namespace ETR
 
                     // If the TKT: line never appeared, the status is added to an otherwise empty
                     // list, so the single entry then holds only the status.
-                    if (tempArrayList.Count != 0) (objArrayList).Add(tempArrayList);
+                    if (tempArrayList.Count != 0) objArrayList.Add(tempArrayList);
                 }
 
                 return objArrayList;
