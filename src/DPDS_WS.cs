@@ -60,9 +60,6 @@ namespace ETR
             try
             {
                 objDPDSWebService = new DPDSCaller();
-                objSendDetailRequest = new DPDSWebService.SendDetailRequest();
-                objSendDetailResponse = new DPDSWebService.SendDetailResponse();
-
                 // The setting is in minutes and may be fractional, while Timeout is in
                 // milliseconds. For example, 1.5 becomes 1.5 * 60 * 1000 = 90000 ms.
                 objDPDSWebService.Timeout = Convert.ToInt32(Convert.ToDouble(ConfigurationManager.AppSettings["DPDS_WS_TimeOut"]) * 60 * 1000);
@@ -105,7 +102,7 @@ namespace ETR
             {
                 // Any exception here, including one from the service call or from a missing
                 // setting, is reported with the MsgDPDSError text from configuration.
-                ExceptionHandler.HandleException(oException, "DPDS_WS", "CallWebService", true, true,(string)ConfigurationManager.AppSettings["MsgDPDSError"].ToString());
+                ExceptionHandler.HandleException(oException, "DPDS_WS", "CallWebService", true, true,ConfigurationManager.AppSettings["MsgDPDSError"].ToString());
             }
         }
 
@@ -135,11 +132,8 @@ namespace ETR
                 }
 
 
-                // The writer targets the memory stream directly, so its BaseStream is the same
-                // stream the bytes are read back from.
                 XmlTextWriter xmlWriteStream = new XmlTextWriter(xmlMemoryStream, Encoding.UTF8);
                 xmlSerializer.Serialize(xmlWriteStream, requestObject);
-                xmlMemoryStream = (MemoryStream)xmlWriteStream.BaseStream;
                 // The bytes are decoded as UTF-8 to match the encoding given to the writer.
                 strDPDScallxmlstr = UTF8ByteArrayToString(xmlMemoryStream.ToArray());
 
@@ -185,7 +179,6 @@ namespace ETR
                 {
                 
                     objTemplate = new DPDSWebService.Template();
-                    objTicket = new Ticket();
                     // Each element must be a Ticket, or the cast throws and the request becomes
                     // null.
                     objTicket = (Ticket)arrPnrData[intTickets];
@@ -249,7 +242,7 @@ namespace ETR
 
                     // An absent or empty frequent flyer number still fills tokens 12 to 14: a
                     // fixed caption and two empty values, so the token count stays at 15.
-                    if ((objTicket.FreqflyerNum == null) || (objTicket.FreqflyerNum.ToString() == "")) 
+                    if ((objTicket.FreqflyerNum == null) || (objTicket.FreqflyerNum == "")) 
                     {
                         objReplacementToken[12] = new DPDSWebService.ReplacementToken();
                         objReplacementToken[12].Key = "FrequentFlyerCaption";

@@ -21,7 +21,7 @@ namespace ETR
 
 			try
 			{
-				if (strFunctionName.ToString().Trim() == "SerializeObject")
+				if (strFunctionName.Trim() == "SerializeObject")
 				{
 					// For SerializeObject output, the first character is dropped before parsing.
 					// Any failure, including an empty request or a null function name, is

@@ -72,7 +72,6 @@ namespace ETR
                         else
                         {
                            objTickets = Program.objHost.GetTicketNumbers();
-                            AllTicketColl = new ArrayList();
                            
                             // AllTicketColl now refers to the same list as objTickets.
                             AllTicketColl = objTickets;
@@ -90,13 +89,8 @@ namespace ETR
                             {
                                 foreach (ArrayList objTic in AllTicketColl)
                                 {
-                                    string[] arrStatus = new string[1];
-
-                                    // The "-" prefix only means the test passes when objTic[2] is
-                                    // exactly "OpenStatus"; a null status gives "-" and goes to
-                                    // the grid.
-                                    arrStatus[0] = "-" + objTic[2];
-                                    if (arrStatus[0] == "-OpenStatus")
+                                    // A null status goes to the grid.
+                                    if (Convert.ToString(objTic[2]) == "OpenStatus")
                                     {
                                         // Spaces are removed, so "123 4567890" is stored as
                                         // "1234567890".
@@ -274,7 +268,7 @@ namespace ETR
             try
             {
                 int count1 = 0;
-                if (e.ColumnIndex.ToString() != "0")
+                if (e.ColumnIndex != 0)
                 {
                 }
                 else
@@ -283,12 +277,12 @@ namespace ETR
                     {
                         if (dgTicketDetails.Rows[i].Cells[0].Value != null || Convert.ToBoolean(dgTicketDetails.Rows[i].Cells[0].Value) == false)
                         {
-                            if (e.RowIndex.ToString() != dgTicketDetails.Rows[i].Index.ToString())
+                            if (e.RowIndex != dgTicketDetails.Rows[i].Index)
                             {
                                 count1 = count1 + 1;
                             }
                         }
-                        if (e.RowIndex.ToString() == dgTicketDetails.Rows[i].Index.ToString() || Convert.ToBoolean(dgTicketDetails.Rows[i].Cells[0].Value) == true)
+                        if (e.RowIndex == dgTicketDetails.Rows[i].Index || Convert.ToBoolean(dgTicketDetails.Rows[i].Cells[0].Value) == true)
                         {
                             count1 = count1 + 1;
                             if (btnGenerateETR.Enabled == false)
@@ -324,7 +318,7 @@ namespace ETR
             try
             {
                 int count1 = 0;
-                if (e.ColumnIndex.ToString() != "0")
+                if (e.ColumnIndex != 0)
                 {
                 }
                 else
@@ -334,12 +328,12 @@ namespace ETR
                     {
                         if (dgTicketDetails.Rows[i].Cells[0].Value != null || Convert.ToBoolean(dgTicketDetails.Rows[i].Cells[0].Value) == false)
                         {
-                            if (e.RowIndex.ToString() != dgTicketDetails.Rows[i].Index.ToString())
+                            if (e.RowIndex != dgTicketDetails.Rows[i].Index)
                             {
                                 count1 = count1 + 1;
                             }
                         }
-                        if (e.RowIndex.ToString() == dgTicketDetails.Rows[i].Index.ToString() || Convert.ToBoolean(dgTicketDetails.Rows[i].Cells[0].Value) == true)
+                        if (e.RowIndex == dgTicketDetails.Rows[i].Index || Convert.ToBoolean(dgTicketDetails.Rows[i].Cells[0].Value) == true)
                         {
                             count1 = count1 + 1;
                             if (btnGenerateETR.Enabled == false)
