@@ -1336,7 +1336,7 @@ namespace ETR
 
                         // Data starts after the "CODE" header line. If no header appears within
                         // the first three lines, the scan stops and an empty file is written.
-                        if (Regex.IsMatch(strLineNo, @"^CODE") || Regex.IsMatch(strLineNo, @"^CODE"))
+                        if (Regex.IsMatch(strLineNo, @"^CODE"))
                         {
                             blnFlagReq = true;
                             continue;
@@ -1864,8 +1864,7 @@ namespace ETR
                     
                     // Once the first category header is seen, every later line is taken until the
                     // MISCELLANEOUS header.
-                    if (Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass) || Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass)
-                        || Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass) || blnMatchClassCategory)
+                    if (Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass) || blnMatchClassCategory)
                     {
                         blnMatchClassCategory = true;
 
@@ -1882,8 +1881,7 @@ namespace ETR
                                 // headers are treated as class entries.
                                 if (tempClassCategory.Trim().IndexOf(")") != -1)
                                 {
-                                    if (!Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass) && !Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass) &&
-                                    !Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass))
+                                    if (!Regex.IsMatch(tempClassCategory.Trim(), strTempCabinClass))
                                     {
                                         arrResult.Add(oTEType.InvokeMember("ResponseLine", System.Reflection.BindingFlags.GetProperty, null, objTE, oPNRReadPneIdx).ToString().Replace("<CARRIAGE_RETURN/>", "").Trim());
                                     }
