@@ -168,7 +168,7 @@ namespace ETR
         #endregion
 
         #region Check Viewpoint Running
-        // 1. Method to check if the XML API Viewpoint is running
+        // Method to check if the XML API Viewpoint is running
         public bool checkViewPointRunning()
         {
             string[] strPassingArguments; Exception ex;
@@ -227,7 +227,7 @@ namespace ETR
         #endregion
 
         #region Check Valid PNR
-        // 2. Method to check if a valid PNR exists in the system
+        // Method to check if a valid PNR exists in the system
         public bool checkPNR()
         {
             try
@@ -271,7 +271,7 @@ namespace ETR
         #endregion
 
         #region Ignore Retrieve PNR
-        // 3. Method to Ignore the Retrieved PNR
+        // Method to Ignore the Retrieved PNR
         public bool IgnoreRetrievePNR()
         {
             try
@@ -294,7 +294,7 @@ namespace ETR
         #endregion
 
         #region Get PNR Data
-        // 4. Method to get all the PNR details from the given PNR
+        // Method to get all the PNR details from the given PNR
         public ArrayList GetPNRData()
         {
             try
